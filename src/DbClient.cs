@@ -72,8 +72,8 @@ namespace 주문현황_엑셀
         public static void commit()
         {
             if (sqlConnection == null) return;
-            // The transaction field is not cleared here, unlike in rollback.
             transaction.Commit();
+            transaction = null;
             sqlConnection.Close();
             sqlConnection = null;
 

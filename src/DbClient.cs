@@ -11,7 +11,7 @@ namespace 주문현황_엑셀
     /// </summary>
     class DbClient
     {
-        private static string strDBIP = "10.10.10.55";
+        private static string strDBIP = System.Environment.GetEnvironmentVariable("DB_IP") ?? "10.10.10.55";
         private static string strDBID = "sa";
         private static string strDBPW = "<DB_PASSWORD>";
         private static string strDBName = "ORDERDB";
